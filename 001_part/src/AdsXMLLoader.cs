@@ -53,7 +53,7 @@ public class AdsXMLLoader : MonoBehaviour
                     var t4 = t3.NextSibling;
                     var t5 = t4.NextSibling;
 
-                    MoreGameInfo moreGamesUI = new MoreGameInfo(t1.InnerXml, t3.InnerXml, t3.InnerXml, t4.InnerXml, t5.InnerXml);
+                    MoreGameInfo moreGamesUI = new MoreGameInfo(t1.InnerXml, t2.InnerXml, t3.InnerXml, t4.InnerXml, t5.InnerXml);
                     moreGames.Add(moreGamesUI);
                 }//Nodes
 
