@@ -101,6 +101,8 @@ public class iTween : MonoBehaviour
             if (args.ContainsKey("x")) goal.x = Number("x");
             if (args.ContainsKey("y")) goal.y = Number("y");
             if (args.ContainsKey("z")) goal.z = Number("z");
+            // A rotation turns the short way round on each axis, as iTween's RotateTo does.
+            if (kind == Kind.Rotate) goal = new Vector3(Shortest(start.x, goal.x), Shortest(start.y, goal.y), Shortest(start.z, goal.z));
             if (args["path"] is Transform[] points)
                 path = new[] { start }.Concat(points.Select(p => p.position)).ToArray();
             from = reverse ? goal : start;
@@ -112,6 +114,8 @@ public class iTween : MonoBehaviour
     }
 
     float Number(string key) => Convert.ToSingle(args[key]);
+
+    static float Shortest(float from, float to) => to - from < -180 ? to + 360 : to - from > 180 ? to - 360 : to;
 
     float PathLength(int points)
     {
