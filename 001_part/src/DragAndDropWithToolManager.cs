@@ -110,7 +110,7 @@ public class DragAndDropWithToolManager : MonoBehaviour
         }
     }
 
-    void InitDragFunction()
+    public void InitDragFunction()
     {
         DragTool.SetActive(true);
         DragTool.EnableDrag(true);
@@ -218,10 +218,8 @@ public class DragAndDropWithToolManager : MonoBehaviour
                 settingMngr.RevealSnd();
                 StarParticle.Play();
                 StarParticle.gameObject.SetPosition(DragHit[0]);
-                // The counter is written before the increment, so after the first drop it reads
-                // "0/N".
-                countTxt.text= CompletedItems + "/" + TotalDragItems ;
                 CompletedItems++;
+                countTxt.text= CompletedItems + "/" + TotalDragItems ;
                 checkDragItemEnd();
             }
             else

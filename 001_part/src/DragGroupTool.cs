@@ -456,6 +456,7 @@ public class DragGroupTool : MonoBehaviour
                         curGroupEndObjs[i].setAlpha(1);
                     }
                     rewP.gameObject.SetPosition(curGroupEndObjs[i]);
+                    rewP.Play();
                     // This runs after all flags and counters are updated, so the final drop is
                     // counted before the completion test.
                     EndCheck();
@@ -472,14 +473,14 @@ public class DragGroupTool : MonoBehaviour
     }
 
     /// <summary>
-    /// count totals every successful drop across all groups. The level ends when it reaches the
-    /// plain slots plus all group slots. For 2 plain slots and groups of 3 and 4, that is 9 drops.
+    /// count totals every successful drop across all groups. The level ends when it reaches all
+    /// group slots. For groups of 3 and 4, that is 7 drops.
     /// </summary>
     void EndCheck()
     {
         SettingsManager.Instance.DropSnd();
         count++;
-        if (count >= endObjs.Length + group0EndObjs.Length + group1EndObjs.Length + group2EndObjs.Length + group3EndObjs.Length + group4EndObjs.Length + group5EndObjs.Length + group6EndObjs.Length + group7EndObjs.Length + group8EndObjs.Length + group9EndObjs.Length)
+        if (count >= group0EndObjs.Length + group1EndObjs.Length + group2EndObjs.Length + group3EndObjs.Length + group4EndObjs.Length + group5EndObjs.Length + group6EndObjs.Length + group7EndObjs.Length + group8EndObjs.Length + group9EndObjs.Length)
         {
             // count and the slot flags are cleared before the completion event, so a later
             // StartDrag begins from zero. groupObjCount and isGroupPlaced are not cleared here.

@@ -263,15 +263,12 @@ public class DustbinCleanup : MonoBehaviour {
                 curDragID = int.Parse(splitArr[1]);
                 CurEndID = int.Parse(splitArr[2]);
                 Pos = curObj.GetPosition();
-
-                if (OuterParent != null)
-                    curObj.transform.SetParent(OuterParent.transform);
             }
             else
                 ErrorThrow("Drag Object Not Set");
 
-            // The parent and sibling index are saved after the item moves to OuterParent, so the
-            // item is later restored to OuterParent, not to its scene parent.
+            // The parent and sibling index are saved before the item moves to OuterParent, so the
+            // item is later restored to its scene parent.
             tempParent = curObj.transform.parent;
             tempIndx = curObj.transform.GetSiblingIndex();
             curObj.transform.SetParent(OuterParent.transform);
