@@ -101,7 +101,7 @@ public class iTween : MonoBehaviour
             if (args.ContainsKey("x")) goal.x = Number("x");
             if (args.ContainsKey("y")) goal.y = Number("y");
             if (args.ContainsKey("z")) goal.z = Number("z");
-            // A rotation turns the short way round on each axis, as iTween's RotateTo does.
+            // A rotation turns the short way round on each axis.
             if (kind == Kind.Rotate) goal = new Vector3(Shortest(start.x, goal.x), Shortest(start.y, goal.y), Shortest(start.z, goal.z));
             if (args["path"] is Transform[] points)
                 path = new[] { start }.Concat(points.Select(p => p.position)).ToArray();
