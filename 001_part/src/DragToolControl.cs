@@ -126,7 +126,7 @@ public class DragToolControl : MonoBehaviour {
 
     //--------------------------
     // Call by Btn's Button if MyPopup needed else Default Start true
-    void ShowTool()
+    public void ShowTool()
     {
         gameObject.SetActive(true); // Do not use curObj instead of gameObject as sometimes curObj may not called until first initialzing time
 
@@ -171,8 +171,8 @@ public class DragToolControl : MonoBehaviour {
                 // The sibling index is saved before reparenting so EndDrag can put the tool back
                 // in the same draw order.
                 childIndex = curObj.transform.GetSiblingIndex();
-                curObj.transform.SetParent(dragParent);
                 tempParent = curObj.transform.parent;
+                curObj.transform.SetParent(dragParent);
             }
         }
     }
@@ -189,6 +189,12 @@ public class DragToolControl : MonoBehaviour {
     {
 		if (isDragStart == true)
         {
+
+            if (dragParent != null)
+            {
+                curObj.transform.SetParent(tempParent);
+                curObj.transform.SetSiblingIndex(childIndex);
+            }
 
             dist = curHitObj.getDistance(endObj);
 
@@ -230,12 +236,6 @@ public class DragToolControl : MonoBehaviour {
             if (animator != null)
             {              
                 animator.EnableAnimation(false);
-            }
-
-            if (dragParent != null)
-            {
-                curObj.transform.SetParent(tempParent);
-                curObj.transform.SetSiblingIndex(childIndex);
             }
 
             curObj.SetRotation(0, 0, 0);

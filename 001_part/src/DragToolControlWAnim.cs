@@ -130,7 +130,7 @@ public class DragToolControlWAnim : MonoBehaviour {
 
     //--------------------------
     // Call by Btn's Button if MyPopup needed
-    void ShowTool()
+    public void ShowTool()
     {
         gameObject.SetActive(true); // Do not use curObj instead of gameObject as sometimes curObj may not called until first initialzing time
 
@@ -175,8 +175,8 @@ public class DragToolControlWAnim : MonoBehaviour {
             if (dragParent != null)
             {
                 childIndex = curObj.transform.GetSiblingIndex();
-                curObj.transform.SetParent(dragParent);
                 tempParent = curObj.transform.parent;
+                curObj.transform.SetParent(dragParent);
             }
         }
     }
@@ -273,7 +273,8 @@ public class DragToolControlWAnim : MonoBehaviour {
             if (isLastMove == true)
             {
                 // The parent slides back toward startPos, and "DoInvoke" fires when the move ends.
-                gameObject.transform.parent.gameObject.moveToEffect(gameObject.transform.parent.gameObject, startPos, iTween.EaseType.easeInBack, 1, gameObject, "DoInvoke");
+                gameObject.transform.parent.gameObject.moveToEffect(gameObject.transform.parent.gameObject, startPos, iTween.EaseType.easeInBack, 1);
+                Invoke("DoInvoke", 1);
             }
             else
             {

@@ -131,7 +131,7 @@ public class DragToolSetup : MonoBehaviour {
 
     //--------------------------
     // Call by Btn's Button if MyPopup needed else Default Start true
-    void ShowTool()
+    public void ShowTool()
     {
         gameObject.SetActive(true); // Do not use curObj instead of gameObject as sometimes curObj may not called until first initialzing time
 
@@ -202,8 +202,8 @@ public class DragToolSetup : MonoBehaviour {
             if (dragParent != null)
             {
                 childIndex = curObj.transform.GetSiblingIndex();
-                curObj.transform.SetParent(dragParent);
                 tempParent = curObj.transform.parent;
+                curObj.transform.SetParent(dragParent);
             }
 
 

@@ -109,7 +109,7 @@ public class DragToolSingleSetup : MonoBehaviour
 		}
 	}
 
-	void ShowTool ()
+	public void ShowTool ()
 	{
 		this.gameObject.SetActive (true);
 		if (defaultStart && !isFirstMove) {
@@ -140,8 +140,8 @@ public class DragToolSingleSetup : MonoBehaviour
 			}
 			if (dragParent != null) {				
 				childIndex = curObj.transform.GetSiblingIndex ();					
-				curObj.transform.SetParent (dragParent);					
 				tempParent = curObj.transform.parent;	
+				curObj.transform.SetParent (dragParent);					
 			}
 		}
 	}
@@ -156,6 +156,10 @@ public class DragToolSingleSetup : MonoBehaviour
 	public void EndDrag ()
 	{			
 		if (isDragStart) {
+			if (dragParent != null) {							
+				curObj.transform.SetParent (tempParent);
+				curObj.transform.SetSiblingIndex (childIndex);
+			}								
 			dist = ExtensionMethods.getDistance (curHitObj, endObj);
 			// Strict comparison: a distance exactly equal to hitValue counts as a miss.
 			if (dist < hitValue) {
@@ -183,10 +187,6 @@ public class DragToolSingleSetup : MonoBehaviour
 			}				
 			if (animator != null)
 				animator.EnableAnimation (false);			
-			if (dragParent != null) {							
-				curObj.transform.SetParent (tempParent);
-				curObj.transform.SetSiblingIndex (childIndex);
-			}								
 			curObj.SetRotation (0f, 0f, startRotZ);					
 		}
 	}

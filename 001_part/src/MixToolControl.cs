@@ -102,7 +102,7 @@ public class MixToolControl : MonoBehaviour
             ShowTool();
         }
     }
-    void ShowTool()
+    public void ShowTool()
     {
         gameObject.SetActive(true);
         if(defaultStart && startPos==null)
@@ -137,8 +137,8 @@ public class MixToolControl : MonoBehaviour
              // The sibling index is saved so the tool can return to its slot after being drawn
              // under dragParent.
              childIndex = curObj.transform.GetSiblingIndex();
-             curObj.transform.SetParent(dragParent);
              tempParent = curObj.transform.parent;
+             curObj.transform.SetParent(dragParent);
          }
        }
     }
@@ -158,7 +158,7 @@ public class MixToolControl : MonoBehaviour
        // position.
        if(dist<hitValue)
        {
-           curObj.SetActive(false);
+           curObj.VisibleObj(false);
            if(animObjs.Length>0)
             {
                 animObjs.Active(true);
@@ -348,13 +348,15 @@ public class MixToolControl : MonoBehaviour
         if(finalSpr!=null)
         {
            curObj.SetSprite(finalSpr,100);
+           curObj.setAlpha(1);
         }
         }
         if(isLastHide)
         {
         if(isLastMove)
         {
-            gameObject.transform.parent.gameObject.moveToEffect(gameObject.transform.parent.gameObject,startPos,iTween.EaseType.easeInBack,1,gameObject,"DoInvoke");
+            gameObject.transform.parent.gameObject.moveToEffect(gameObject.transform.parent.gameObject,startPos,iTween.EaseType.easeInBack,1);
+            Invoke("DoInvoke",1);
         }
         else
         {
