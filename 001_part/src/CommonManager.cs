@@ -62,6 +62,7 @@ public class CommonManager : MonoBehaviour {
 	{
 		GameObject runTObj;
 		runTObj =(GameObject) Instantiate (obj, pos, Quaternion.identity);
+		runTObj.transform.SetParent (parentObj);
 		runTObj.transform.localScale = obj.GetScale ();
 		ObjManager om = runTObj.GetComponent<ObjManager> ();
 		om.myID = itemID;

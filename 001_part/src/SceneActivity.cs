@@ -91,8 +91,8 @@ public class SceneActivity : MonoBehaviour
         if (dragParent != null)
         {
             childIndex = curObj.transform.GetSiblingIndex();
-            curObj.transform.SetParent(dragParent);
             tempParent = curObj.transform.parent;
+            curObj.transform.SetParent(dragParent);
         }
     }
 
@@ -105,7 +105,7 @@ public class SceneActivity : MonoBehaviour
     {
         // A drop within hitValue hides the dragged object. Either way it returns to its start
         // position with zero rotation.
-        dist = curHitObj.getDistance(dragEndObj);
+        dist = curObj.getDistance(dragEndObj);
         if (dist < hitValue)
         {
             SettingsManager.Instance.DropSnd();

@@ -43,7 +43,7 @@ public class TargetManager: MonoBehaviour
     {
         print("Dolock");
         print(PlayerPrefs.GetString(levelMode));
-        lockBools.CheckLevels(levelMode);
+        lockBools.CheckLevels(PlayerPrefs.GetString(levelMode));
         for (int i = 0; i < lockBools.Length; i++)
         {
             if (lockBools[i])
@@ -79,7 +79,7 @@ public class TargetManager: MonoBehaviour
 
         if (levelPassNo < lockBools.Length)
         { 
-            CommonManager.UpdateLevels(levelMode, levelPassNo);
+            PlayerPrefs.SetString(levelMode, CommonManager.UpdateLevels(PlayerPrefs.GetString(levelMode), levelPassNo));
         }
         Invoke("Dolock", 0.3f);
         this.gameObject.VisibleObj(true);

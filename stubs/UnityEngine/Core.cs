@@ -232,7 +232,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool enabledField = true;
+        internal bool enabledField = true;
 
         public bool enabled
         {

@@ -446,7 +446,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb)
                 {
                     var nb = (MonoBehaviour)Activator.CreateInstance(c.GetType());
-                    nb.enabled = mb.enabled;
+                    nb.enabledField = mb.enabledField;
                     cc = nb;
                 }
                 else cc = (Component)c.MemberwiseCloneForCopy();
