@@ -104,9 +104,7 @@ public class CleanControl : MonoBehaviour
 
     public void BeginDrag(GameObject obj)
     {
-        // This checks rub by step index, while the rest of the drag code checks rub by object id
-        // (curID).
-        if (rub[curStep])
+        if (rub[int.Parse(obj.name)])
         {
             hand.HideHand();
             // Tool objects must be named with their numeric id, because that name is parsed to
@@ -432,7 +430,7 @@ public class CleanControl : MonoBehaviour
     {
         // The 0.98 threshold lets small float errors in the repeated alpha fades still count as
         // done.
-        if (scaleVal >= 0.98f)
+        if (rub[curID] && scaleVal >= 0.98f)
         {
             // EndDrag must run before rub[curID] is cleared, because it only restores the tool's
             // position and sprite while the flag is still set.

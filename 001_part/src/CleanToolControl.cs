@@ -64,7 +64,7 @@ public class CleanToolControl : MonoBehaviour
         else
             ShowTool();
     }
-    void ShowTool()
+    public void ShowTool()
     {
         gameObject.SetActive(true);
         gameObject.VisibleObj(true);
@@ -120,8 +120,8 @@ public class CleanToolControl : MonoBehaviour
             if (dragParent != null)
             {
                 childIndex = curObj.transform.GetSiblingIndex();
-                curObj.transform.SetParent(dragParent);
                 tempParent = curObj.transform.parent;
+                curObj.transform.SetParent(dragParent);
             }
 
         }
@@ -414,7 +414,7 @@ public class CleanToolControl : MonoBehaviour
     /// </summary>
     void ProgressEndCheck()
     {
-        if (scaleVal >= loadingend)
+        if (scaleVal >= loadingend && loader.activeSelf)
         {
             EndDrag();
             if (cleanId == 0)

@@ -57,7 +57,7 @@ public class CleanToolSetup : MonoBehaviour {
 	Rigidbody2D[] dustRigs;										
 	GameObject[] shampPastes;									
 	GameObject endObj;											
-	GameObject[] bloods;										
+	GameObject[] bloods = new GameObject[0];										
 	bool[] isDustCompleted, isDust1Completed;					
 
 	void Start(){
@@ -91,7 +91,7 @@ public class CleanToolSetup : MonoBehaviour {
 			ShowTool ();
 	}
 
-	void ShowTool(){
+	public void ShowTool(){
 		this.gameObject.SetActive (true);
 		this.gameObject.VisibleObj (true);
 		isCleanStart = true;
@@ -141,8 +141,8 @@ public class CleanToolSetup : MonoBehaviour {
 
 			if (dragParent != null) {											
 				childIndex = curObj.transform.GetSiblingIndex ();				
-				curObj.transform.SetParent (dragParent);
 				tempParent = curObj.transform.parent;
+				curObj.transform.SetParent (dragParent);
 			}
 		}
 	}
@@ -447,7 +447,7 @@ public class CleanToolSetup : MonoBehaviour {
 
 
 	void ProgressEndCheck(){
-		if (scaleVal >= loadingend) {
+		if (isCleanStart && scaleVal >= loadingend) {
 			EndDrag ();
 			if (cleanId == 0)
 				showerMode++;

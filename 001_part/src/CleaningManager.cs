@@ -185,8 +185,7 @@ public class CleaningManager : MonoBehaviour
 
 
 
-        // When isSelfStart is false, InitGame is not called here, so the drag stage never begins
-        // from Start.
+        // When isSelfStart is false, InitGame is left to another caller (a button or an event).
         if (isSelfStart)
         {
             InitGame();
@@ -219,7 +218,7 @@ public class CleaningManager : MonoBehaviour
 
 
 
-    void InitGame()
+    public void InitGame()
     {
         popup.popUp(0, 1f, 2f);
 
@@ -430,9 +429,8 @@ public class CleaningManager : MonoBehaviour
         }
 
         // Each character of cleaningOrder is one digit and picks a CleanObjects index, so there
-        // can be at most 10 tools. rub has one flag per step and is indexed by tool id, so every
-        // id in the order must be less than cleaningOrder.Length. When cleaningOrder is empty,
-        // tempArr2 stays null and the else branch below throws.
+        // can be at most 10 tools. rub has one flag per tool and is indexed by tool id. When
+        // cleaningOrder is empty, tempArr2 stays null and the else branch below throws.
         if (cleaningOrder.Length > 0)
         {
             tempArr2 = new int[cleaningOrder.Length];
@@ -441,7 +439,7 @@ public class CleaningManager : MonoBehaviour
                 tempArr2[i] = int.Parse((cleaningOrder[i]).ToString());
 
             }
-            rub = new bool[tempArr2.Length];
+            rub = new bool[CleanObjects.Length];
             curID = tempArr2[curBtn];
         }
 
@@ -748,7 +746,7 @@ public class CleaningManager : MonoBehaviour
     {
         // 0.98 is the threshold, so a fade does not need to reach exactly zero alpha to count as
         // done.
-        if (scaleVal >= .98f)
+        if (rub[curID] && scaleVal >= .98f)
         {
 
             if (curID == 0)

@@ -61,14 +61,6 @@ public class DragLimitControl : MonoBehaviour
         ExtensionMethods.VisibleObj(gameObject, true);
         isCleanStart = true;
 
-        // The hint uses dust before the switch below, so on later rounds it points at the previous
-        // set's first item.
-        if (dust.Length > 0)
-            endObj = dust[0];
-
-        if (endObj != null)
-            ExtensionMethods.arrowhandAnim(hand, gameObject, endObj, 1);
-
         if (enableObjs.Length > 0)
             ExtensionMethods.Active(enableObjs, true);
 
@@ -98,6 +90,13 @@ public class DragLimitControl : MonoBehaviour
             dust1 = dustGroup2;
             isPlusMode = true;
         }
+
+        // The hint points at the first item of this round's set, chosen above.
+        if (dust.Length > 0)
+            endObj = dust[0];
+
+        if (endObj != null)
+            ExtensionMethods.arrowhandAnim(hand, gameObject, endObj, 1);
     }
 
     public void BeginDragObj(GameObject obj)
@@ -261,7 +260,7 @@ public class DragLimitControl : MonoBehaviour
     {
         // Completion is accepted at 0.98, so fadeValue steps need not land exactly on full
         // progress.
-        if (scaleVal >= 0.98f)
+        if (isCleanStart && scaleVal >= 0.98f)
         {
             // This has to run before isCleanStart is cleared, because EndDragObj does nothing once
             // it is false.

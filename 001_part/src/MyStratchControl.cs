@@ -144,8 +144,8 @@ public class MyStratchControl : MonoBehaviour
             {
                 // Sibling index is saved before reparenting so EndDrag can restore the draw order.
                 childIndex = curObj.transform.GetSiblingIndex();
-                curObj.transform.SetParent(dragParent);
                 tempParent = curObj.transform.parent;
+                curObj.transform.SetParent(dragParent);
             }
         }
     }
