@@ -241,7 +241,7 @@ public class DressupManagerWOVideoAd : MonoBehaviour {
 			panel3S.GetComponent<Animator> ().Play ("Pane3Anim");
 		} else {
 			if (curP3GID == 0) {
-				p3BtnDown.SetActive (true);
+				p3BtnDown.SetActive (p3Groups [curPartID].Length > 1);
 				p3BtnUp.SetActive (false);
 			} else if (curP3GID == p3Groups [curPartID].Length - 1) {
 				p3BtnDown.SetActive (false);
@@ -605,6 +605,9 @@ public class DressupManagerWOVideoAd : MonoBehaviour {
 								// modelPropsClrs must be as long as modelPropsSpr here.
 								modelParts [curPartID].SetColor (modelPropsClrs [objId]);
 								modelParts [curPartID].ValueUpdate (0, 1, 0.3f, this.gameObject, "FillUpdate", "HideDummyColor");
+								if (extras.Length > 0) {
+									extras [curPartID].ValueUpdate (0, 1, 0.3f, this.gameObject, "FillUpdateExtra", "HideExtrDummy");
+								}
 							}
 						} else if (!notScalable) {
 							modelParts [curPartID].popUp (0, 1, 0.7f);
@@ -625,6 +628,8 @@ public class DressupManagerWOVideoAd : MonoBehaviour {
 						if (extras.Length > 0) {
 							extras [curPartID].SetSprite (modelPropsSpr [objId], 100, true);
 						}
+					} else {
+						modelParts [curPartID].SetColor (modelPropsClrs [objId]);
 					}
 					// Turning the particle off and back on restarts it even if it is still
 					// playing.
@@ -790,7 +795,9 @@ public class DressupManagerWOVideoAd : MonoBehaviour {
 			if (colorChange) {
 				// With no saved choice a part falls back to the first item of its block, index i *
 				// panel3PropsCount.
-				modelPartsDummy [i].SetColor (modelPropsClrs [PlayerPrefs.GetInt ("DecorParts" + levelMode + i, i * panel3PropsCount)]);
+				if (modelPartsDummy.Length > 0 && modelPartsDummy [i] != null) {
+					modelPartsDummy [i].SetColor (modelPropsClrs [PlayerPrefs.GetInt ("DecorParts" + levelMode + i, i * panel3PropsCount)]);
+				}
 				modelParts [i].SetColor (modelPropsClrs [PlayerPrefs.GetInt ("DecorParts" + levelMode + i, i * panel3PropsCount)]);
 			} else {
 				if (modelPartsDummy.Length > 0) {
