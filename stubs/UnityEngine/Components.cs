@@ -30,7 +30,7 @@ namespace UnityEngine
         public float pixelsPerUnit { get; private set; }
 
         /// <summary> World size of the sprite: its pixels over pixelsPerUnit. </summary>
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+        public Bounds bounds => new Bounds(new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
             => new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
@@ -107,14 +107,13 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public bool simulated = true;
-        public float gravityScale = 1;
-        public Vector2 velocity;
+        float fallSpeed;
 
         internal void Fall(float dt)
         {
             if (!simulated) return;
-            velocity.y -= 9.81f * gravityScale * dt;
-            transform.position += (Vector3)(velocity * dt);
+            fallSpeed += 9.81f * dt;
+            transform.position -= new Vector3(0, fallSpeed * dt, 0);
         }
     }
 

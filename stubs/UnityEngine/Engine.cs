@@ -102,6 +102,7 @@ namespace UnityEngine
             frameCount = 0;
             Time.timeD = 0;
             Input.wantDown = Input.down = Input.prevDown = false;
+            Input.mousePositionField = Vector2.zero;
             activeScene = "";
         }
 
@@ -241,11 +242,10 @@ namespace UnityEngine
                     Debug.LogException(e);
                     more = false;
                     co.stack.Clear();
-                    co.stack.Push(Array.Empty<object>().GetEnumerator());
                 }
                 if (!more)
                 {
-                    co.stack.Pop();
+                    if (co.stack.Count > 0) co.stack.Pop();
                     if (co.stack.Count == 0)
                     {
                         co.isDone = true;
