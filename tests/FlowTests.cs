@@ -412,10 +412,9 @@ public class FlowTests : GameTest
     [Fact]
     public void Panels_HideWhileAnimatingOnlyClicks()
     {
-        SettingsManager s = null;
-        Play("Panels", () => { PanelScene(); s = SettingsManager.Instance; });
+        Play("Panels", PanelScene);
         Host.Step();
-        s = SettingsManager.Instance;
+        SettingsManager s = SettingsManager.Instance;
         handler.ShowPanel("Moregame");
         Host.Run(0.6f);
         handler.HidePanel("Moregame");

@@ -384,7 +384,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                    if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly) yield return f;
+                    if (!f.IsInitOnly) yield return f;
         }
 
         /// <summary>
