@@ -37,6 +37,11 @@ public class HomeTests : GameTest
         home.animTimes = new[] { 0.5f, 0.5f };
         home.nextMoveObjDelayies = new[] { 0.2f, 0.2f };
         home.btns = Row("Btn", 4, true);
+        for (int i = 0; i < 4; i++)
+        {
+            int grade = i;
+            UnityEventTools.AddPersistentListener(home.btns[i].AddComponent<CustomButton>().OnClick, () => home.LoadScene(grade));
+        }
         home.locks = Row("Lock", 4, true);
         home.showGroup0 = Row("Group0_", 1, false);
         home.showGroup1 = Row("Group1_", 1, false);
@@ -72,7 +77,11 @@ public class HomeTests : GameTest
         Assert.Equal(new[] { true, true, false, false }, home.rewParticles.Select(p => p.isPlaying));
         Assert.Equal(new[] { false, true, false, false }, new[] { home.showGroup0[0], home.showGroup1[0], home.showGroup2[0], home.showGroup3[0] }.Select(o => o.activeSelf));
 
-        home.LoadScene(1);
+        Host.Click(home.btns[2]);
+        Host.Step();
+        Assert.Equal("Home", ActiveScene);
+        Assert.Equal(-1, PlayerPrefs.GetInt("Grade", -1));
+        Host.Click(home.btns[1]);
         Host.Step();
         Assert.Equal("Level", ActiveScene);
         Assert.Equal(1, PlayerPrefs.GetInt("Grade", -1));
@@ -173,6 +182,16 @@ public class HomeTests : GameTest
         Host.Run(0.35f);
         Assert.Equal(new[] { false, false, true, true, true, true }, Shown(targets.locks));
         Assert.True(targets.btns[1].GetComponent<CanvasGroup>().interactable);
+
+        // The last level marks its flag and shows next; there is no level left to open.
+        Host.Run(0.2f);
+        activity.sceneId = 3;
+        activity.nextBtn.SetActive(false);
+        activity.LevelFinished1();
+        Assert.Equal("0101", PlayerPrefs.GetString("levelFin"));
+        Assert.Equal("1010", PlayerPrefs.GetString("level"));
+        Assert.True(activity.nextBtn.activeSelf);
+        Assert.Equal(new[] { "finish" }, Playing(s));
     }
 
     [Fact]

@@ -248,8 +248,8 @@ public class SceneActivity : MonoBehaviour
         }
         if (isFinalLevel == true)
         {
-            // levelFin is updated for sceneId, then level is updated for sceneId + 1. The defaults
-            // are "0000" and "1000".
+            // levelFin is updated for sceneId, then level is updated for sceneId + 1 unless this is
+            // the last level. The defaults are "0000" and "1000".
             string st = PlayerPrefs.GetString("levelFin", "0000");
             st = CommonManager.UpdateLevels(st, sceneId);
             PlayerPrefs.SetString("levelFin", st);
@@ -257,7 +257,8 @@ public class SceneActivity : MonoBehaviour
             // along.
             sceneId += 1;
             string tempStr = PlayerPrefs.GetString("level", "1000");
-            tempStr = CommonManager.UpdateLevels(tempStr, sceneId);
+            if (sceneId < tempStr.Length)
+                tempStr = CommonManager.UpdateLevels(tempStr, sceneId);
             PlayerPrefs.SetString("level", tempStr);
         }
         nextBtn.SetActive(true);

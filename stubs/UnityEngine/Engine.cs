@@ -36,10 +36,20 @@ namespace UnityEngine
             Input.wantDown = down;
         }
 
-        /// <summary> Delivers a pointer click to the click handlers of an active object. </summary>
+        /// <summary>
+        /// Delivers a pointer click to the click handlers of an active object, unless a CanvasGroup on
+        /// it or a parent (up to one that ignores parent groups) blocks raycasts no more.
+        /// </summary>
         public static void Click(GameObject target)
         {
             if (!target.activeInHierarchy) return;
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                var group = t.GetComponent<CanvasGroup>();
+                if (group == null || !group.enabled) continue;
+                if (!group.blocksRaycasts) return;
+                if (group.ignoreParentGroups) break;
+            }
             var data = new EventSystems.PointerEventData { position = Input.mousePosition };
             foreach (Component c in target.components.ToArray())
                 if (c is EventSystems.IPointerClickHandler h && (!(c is Behaviour b) || b.enabled)) h.OnPointerClick(data);
