@@ -185,7 +185,7 @@ public class EffectTests : GameTest
         Assert.True(Host.RunUntil(() => !path.gameObject.activeSelf, 1.2f));
         Assert.Equal(1, done);
         Assert.Equal(new Vector3(4, 0, 0), path.transform.position);
-        Assert.All(path.poses.Take(3), p => Assert.False(p.gameObject.activeSelf));
+        Assert.All(path.poses, p => Assert.False(p.gameObject.activeSelf));
         Assert.Empty(Playing(s));
         Host.Run(0.5f);
         Assert.Equal(1, path.line.GetFill());

@@ -95,6 +95,8 @@ public class PathAnimControl : MonoBehaviour
         SettingsManager.Instance.StopSounds();
         // Cancels pending AddPathPoint calls so a restart begins again from pose 0.
         CancelInvoke();
+        // The timer's last hide falls after the path ends, so markers still shown are hidden here.
+        for (; pathCount < poses.Length; pathCount++) poses[pathCount].gameObject.SetActive(false);
         pathCount = 0;
 
         if (line != null)
