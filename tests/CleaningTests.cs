@@ -367,7 +367,7 @@ public class CleaningTests : GameTest
     }
 
     [Fact]
-    public void J22_MyStratchControl_ScratchFillsTheBarAndTheEventAfterFullEndsIt()
+    public void J22_MyStratchControl_OneWidePassFillsTheBarAndTheNextScratchEndsIt()
     {
         MyStratchControl m = null;
         ScratchCardManager card = null;
@@ -386,6 +386,7 @@ public class CleaningTests : GameTest
             card = new GameObject("Card").AddComponent<ScratchCardManager>();
             card.ImageCard = Ui("image");
             card.ImageCard.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 200);
+            card.BrushRadius = 1.3f;
             m.CardManager = card;
             m.EraseProgress = card.gameObject.AddComponent<EraseProgress>();
             m.EraseProgress.Card = card;
@@ -397,9 +398,8 @@ public class CleaningTests : GameTest
             UnityEventTools.AddPersistentListener(m.OnComplete, () => done++);
         });
         Host.Step();
-        var path = new List<Vector3>();
-        for (float y = -0.8f; y < 1; y += 0.5f)
-            for (float x = -1; x <= 1; x += 0.25f) path.Add(P(x, y));
+        // The last point erases the rest of the card at once; holding it there must end the card.
+        Vector3[] path = new[] { P(-2, 0), P(-1.5f, 0), P(-1, 0) }.Concat(At(P(0, 0), 3)).ToArray();
         bool fullBeforeEnd = false;
         int calls = 0;
         Drag(m.BeginDrag, () =>
@@ -407,7 +407,7 @@ public class CleaningTests : GameTest
             m.onDrag();
             if (calls++ == 2) Assert.Equal(card.ErasedShare + 0.1f, BarX(m.bar), 4);
             fullBeforeEnd |= BarX(m.bar) > 1 && card.ImageCard.activeSelf;
-        }, m.EndDrag, path.ToArray());
+        }, m.EndDrag, path);
         Assert.True(fullBeforeEnd);
         Assert.False(card.ImageCard.activeSelf || m.loader.activeSelf);
         Assert.True(dream.dream.activeSelf);
