@@ -38,7 +38,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Delivers a pointer click to the click handlers of an active object, unless a CanvasGroup on
-        /// it or a parent (up to one that ignores parent groups) blocks raycasts no more.
+        /// it or a parent (up to one that ignores parent groups) has blocksRaycasts off.
         /// </summary>
         public static void Click(GameObject target)
         {
