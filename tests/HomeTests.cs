@@ -272,6 +272,24 @@ public class HomeTests : GameTest
         var animator = a.AddComponent<Animator>();
         CommonManager.EyeControl(animator, "Close");
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Close"));
+
+        // RotateTo turns to the target's angles; its callback overloads call back at the end.
+        SettingsManager sounds = Sounds();
+        GameObject knob = Ui("Knob"), turned = Ui("Turned", 3, 4);
+        turned.transform.eulerAngles = new Vector3(0, 0, 90);
+        knob.RotateTo(knob, turned, 0.5f);
+        Host.Run(0.55f);
+        Assert.Equal(90, knob.transform.eulerAngles.z, 2);
+        turned.transform.eulerAngles = new Vector3(0, 0, 30);
+        knob.RotateTo(knob, turned, 0.5f, sounds.gameObject, "BtnClickSnd");
+        Host.Run(0.55f);
+        Assert.Equal(30, knob.transform.eulerAngles.z, 2);
+        Assert.Equal(new[] { "click" }, Playing(sounds));
+        turned.transform.eulerAngles = new Vector3(0, 0, 60);
+        knob.RotateTo(knob, turned, 0.5f, sounds.gameObject, "PlayAtOnce", 1);
+        Host.Run(0.55f);
+        Assert.Equal(60, knob.transform.eulerAngles.z, 2);
+        Assert.Contains("once1", Playing(sounds));
     }
 
     [Fact]

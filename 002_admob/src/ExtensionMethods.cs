@@ -336,32 +336,30 @@ public static class ExtensionMethods
     public static void RotateTo(this GameObject obj, GameObject startRotation, GameObject endRotation, float time)                                                             // 轉動 到目標角度(立體用)
     {
         obj.transform.rotation = startRotation.transform.rotation;
-        // Passes the x, y and z parts of the quaternion, not Euler angles. iTween reads "rotation"
-        // as Euler degrees.
-        iTween.RotateTo(obj, iTween.Hash("rotation", new Vector3(endRotation.transform.rotation.x, endRotation.transform.rotation.y, endRotation.transform.rotation.z), "time", time));
+        // iTween reads "rotation" as Euler degrees.
+        iTween.RotateTo(obj, iTween.Hash("rotation", endRotation.transform.eulerAngles, "time", time));
     }
 
     /// <summary> 轉動 到目標角度(立體用) </summary>
     public static void RotateTo(this GameObject obj, GameObject startRotation, GameObject endRotation, float time, GameObject ScriptRef, string onComplete)                  // 轉動 到目標角度(立體用) + OnComplete
     {
         obj.transform.rotation = startRotation.transform.rotation;
-        // Passes the target's position, not its rotation, as the rotation value.
-        iTween.RotateTo(obj, iTween.Hash("rotation", endRotation.transform.position, "time", time, "onComplete", onComplete, "onCompleteTarget", ScriptRef));
+        iTween.RotateTo(obj, iTween.Hash("rotation", endRotation.transform.eulerAngles, "time", time, "onComplete", onComplete, "onCompleteTarget", ScriptRef));
     }
 
     /// <summary> 轉動 到目標角度(立體用) </summary>
     public static void RotateTo(this GameObject obj, GameObject startRotation, GameObject endRotation, float time, GameObject ScriptRef, string onComplete, int paramInt)    // 轉動 到目標角度(立體用) + OnComplete + oncompleteparams
     {
         obj.transform.rotation = startRotation.transform.rotation;
-        iTween.RotateTo(obj, iTween.Hash("rotation", endRotation.transform.position, "time", time, "onComplete", onComplete, "onCompleteTarget", ScriptRef, "oncompleteparams", paramInt));
+        iTween.RotateTo(obj, iTween.Hash("rotation", endRotation.transform.eulerAngles, "time", time, "onComplete", onComplete, "onCompleteTarget", ScriptRef, "oncompleteparams", paramInt));
     }
 
     /// <summary> 轉動 到目標角度(2D用) </summary>
     public static void RotateToZ(this GameObject obj, GameObject startRotation, float endRotation, float time)                                                                   // 轉動 到目標角度(2D用)
     {
         obj.transform.rotation = startRotation.transform.rotation;
-        // Again uses quaternion parts for x and y. Only z is given as an angle in degrees.
-        iTween.RotateTo(obj, iTween.Hash("rotation", new Vector3(startRotation.transform.rotation.x, startRotation.transform.rotation.y, endRotation), "time", time));
+        // x and y keep the start's angles; only z turns.
+        iTween.RotateTo(obj, iTween.Hash("rotation", new Vector3(startRotation.transform.eulerAngles.x, startRotation.transform.eulerAngles.y, endRotation), "time", time));
     }
 
     /// <summary> 設定縮放值 </summary>
