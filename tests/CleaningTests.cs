@@ -89,7 +89,7 @@ public class CleaningTests : GameTest
         Assert.Equal(P(-3, 2), items[0].transform.position);
         drop(items[0], P(3, 2));
         drop(items[2], P(3, -2));
-        Assert.Equal("2/15", count.text);
+        Assert.Equal("2/3", count.text);
         Assert.Equal(new[] { true, false, true }, ends.Select(e => e.activeSelf));
         Assert.Contains("reveal", Playing(s));
         drop(items[1], P(3, 2));
@@ -251,7 +251,7 @@ public class CleaningTests : GameTest
         {
             MainCamera(); Sounds();
             t = Ui("bottle", -3, -3).AddComponent<CleanToolControl>();
-            t.defaultStart = true; t.cleanId = 1; t.hitValue = 2; t.fadeValue = 0.02f;
+            t.defaultStart = t.isVibrate = true; t.cleanId = 1; t.hitValue = 2; t.fadeValue = 0.02f;
             Pastes(out t.shamppastParent);
             t.bloodParent = Ui("bloods", 2, 0);
             bloods = new[] { Spot("b0", 2, 0, 1, t.bloodParent.transform), Spot("b1", 2.2f, 0, 1, t.bloodParent.transform) };
@@ -264,9 +264,10 @@ public class CleaningTests : GameTest
         Host.Run(2.2f);
         Assert.True(t.arrow.activeSelf);
         Assert.Equal(0, done);
-        Drag(t.BeginDragfinger, t.onDragFinger, t.EndDragFinger, At(P(2.1f, 0), 50));
+        Drag(t.BeginDragfinger, () => { t.onDragFinger(); Assert.True(Vibration.IsVibrating); }, t.EndDragFinger, At(P(2.1f, 0), 50));
         Assert.Equal(1, done);
         Assert.True(bloods.All(b => b.GetComponent<CanvasGroup>().alpha < 0.02f));
+        Assert.False(Vibration.IsVibrating);
     }
 
     [Fact]

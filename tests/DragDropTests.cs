@@ -100,32 +100,41 @@ public class DragDropTests : GameTest
         Assert.Equal("2/2", m.countTxt.text);
     }
 
+    static DragGroupTool Robot()
+    {
+        MainCamera();
+        Sounds();
+        var g = new GameObject("Robot").AddComponent<DragGroupTool>();
+        g.hand = Ui("Hand");
+        g.runObj = Off(Ui("Run"));
+        g.rewP = Particle();
+        g.nextBtn = Off(Ui("Next"));
+        g.moreBtn = Off(Ui("More"));
+        g.endObjs = new[] { Ui("Outline", 3, 3) };
+        g.dragObjs = new[] { Item("0-0", -4, 0), Item("1-0", -4, 2) };
+        g.group0EndObjs = new[] { Off(Ui("Slot0", 3, 0)), Off(Ui("Slot1", 3, 1.5f)) };
+        g.screwDriver = Off(Ui("Driver", -6, -3));
+        g.screwDriverHit = Ui("Tip", -6, -3, g.screwDriver.transform);
+        g.screwAnimObjs = new[] { Off(Ui("Screw0", 3, 0)), Off(Ui("Screw1", 3, 1.5f)) };
+        g.hitValue = 1;
+        g.isDefaultStart = true;
+        g.OnComplete = new[] { new UnityEvent(), new UnityEvent() };
+        Wire(g.OnComplete[0], () => g.screwDriver.SetActive(true));
+        Wire(g.OnComplete[1], g.LevelFinished1);
+        return g;
+    }
+
+    static void Screw(DragGroupTool g, Action end, GameObject slot)
+    {
+        Drag(() => g.BeginDragObj(g.screwDriver), g.DragObj, end, P(-6, -3), slot.transform.position);
+        Host.Run(2);
+    }
+
     [Fact]
     public void J29_DragGroupTool_PiecesFillTheirGroupThenTheScrewdriverFixesThem()
     {
         DragGroupTool g = null;
-        Play("Robot", () =>
-        {
-            MainCamera();
-            Sounds();
-            g = new GameObject("Robot").AddComponent<DragGroupTool>();
-            g.hand = Ui("Hand");
-            g.runObj = Off(Ui("Run"));
-            g.rewP = Particle();
-            g.nextBtn = Off(Ui("Next"));
-            g.moreBtn = Off(Ui("More"));
-            g.endObjs = new[] { Ui("Outline", 3, 3) };
-            g.dragObjs = new[] { Item("0-0", -4, 0), Item("1-0", -4, 2) };
-            g.group0EndObjs = new[] { Off(Ui("Slot0", 3, 0)), Off(Ui("Slot1", 3, 1.5f)) };
-            g.screwDriver = Off(Ui("Driver", -6, -3));
-            g.screwDriverHit = Ui("Tip", -6, -3, g.screwDriver.transform);
-            g.screwAnimObjs = new[] { Off(Ui("Screw0", 3, 0)), Off(Ui("Screw1", 3, 1.5f)) };
-            g.hitValue = 1;
-            g.isDefaultStart = true;
-            g.OnComplete = new[] { new UnityEvent(), new UnityEvent() };
-            Wire(g.OnComplete[0], () => g.screwDriver.SetActive(true));
-            Wire(g.OnComplete[1], g.LevelFinished1);
-        });
+        Play("Robot", () => g = Robot());
         Host.Step();
         GameObject[] pieces = g.dragObjs, slots = g.group0EndObjs;
 
@@ -152,6 +161,29 @@ public class DragDropTests : GameTest
             Assert.False(g.screwAnimObjs[i].activeSelf);
         }
         Assert.True(g.nextBtn.activeSelf && g.moreBtn.activeSelf);
+    }
+
+    [Fact]
+    public void DragGroupTool_SecondScrewStageWaitsForAllItsScrews()
+    {
+        DragGroupTool g = null;
+        Play("Robot", () =>
+        {
+            g = Robot();
+            g.group1EndObjs = new[] { Off(Ui("Slot2", -3, 0)), Off(Ui("Slot3", -3, 1.5f)), Off(Ui("Slot4", -3, 3)) };
+            g.screwAnimObjs = new[] { Off(Ui("Screw0")), Off(Ui("Screw1")), Off(Ui("Screw2")) };
+            Wire(g.OnComplete[1], () => completed++);
+        });
+        Host.Step();
+        g.screwDriver.SetActive(true);
+        Screw(g, g.EndDragDriver, g.group0EndObjs[0]);
+        Screw(g, g.EndDragDriver, g.group0EndObjs[1]);
+        Assert.Equal(1, completed);
+
+        g.screwDriver.SetActive(true); // the next stage's event
+        Screw(g, g.EndDragDriver1, g.group1EndObjs[0]);
+        Assert.Equal(1, completed);
+        Assert.True(g.screwDriver.activeSelf);
     }
 
     DragAndDropManager DnD(bool inspectorListener = true)
@@ -228,6 +260,18 @@ public class DragDropTests : GameTest
     }
 
     [Fact]
+    public void DragAndDrop_OneByOneWithoutEndObjects_TakesEachItemInItsTurn()
+    {
+        DragAndDropManager m = null;
+        Play("Fridge", () => { m = DnD(); m.Isonebyone = true; m.EndObjectVisible = false; });
+        Host.Run(2.05f);
+        DnDDrag(m, 0, P(5, -3));
+        DnDDrag(m, 1, P(5, -3));
+        Assert.False(m.DragObjects[1].activeSelf);
+        Assert.Equal("2/3", m.dragCountText.text);
+    }
+
+    [Fact]
     public void DragAndDrop_FreezeMode_StopsDragsAfterADrop()
     {
         DragAndDropManager m = null;
@@ -254,27 +298,30 @@ public class DragDropTests : GameTest
         Assert.Equal(P(5, -3), m.DragHit[0].transform.position);
     }
 
+    DragAndDropWithToolManager Laundry()
+    {
+        MainCamera();
+        Sounds();
+        var m = new GameObject("Laundry").AddComponent<DragAndDropWithToolManager>();
+        m.DragOnStart = false;
+        m.DragTool = Off(Ui("Tongs", -6, -3));
+        m.hitObjOnTool = Off(Ui("Held", -6, -3, m.DragTool.transform));
+        m.DragObjects = new[] { Item("Sock", -2, 2), Item("Shirt", 0, 2) };
+        m.ItemSeparator = new[] { "2" };
+        m.DragHit = new[] { Ui("Basket", 5, 0) };
+        m.DragEndObjects = new[] { Ui("End0", 5, 0), Ui("End1", 5, 0.5f) };
+        m.HandArrow = Ui("Hand");
+        m.StarParticle = Particle();
+        m.countTxt = Txt();
+        Wire(m.onCompleteDrag, () => completed++);
+        return m;
+    }
+
     [Fact]
     public void J31_DragAndDropWithToolManager_ToolCarriesItemsToTheBasketOnceStarted()
     {
         DragAndDropWithToolManager m = null;
-        Play("Laundry", () =>
-        {
-            MainCamera();
-            Sounds();
-            m = new GameObject("Laundry").AddComponent<DragAndDropWithToolManager>();
-            m.DragOnStart = false;
-            m.DragTool = Off(Ui("Tongs", -6, -3));
-            m.hitObjOnTool = Off(Ui("Held", -6, -3, m.DragTool.transform));
-            m.DragObjects = new[] { Item("Sock", -2, 2), Item("Shirt", 0, 2) };
-            m.ItemSeparator = new[] { "2" };
-            m.DragHit = new[] { Ui("Basket", 5, 0) };
-            m.DragEndObjects = new[] { Ui("End0", 5, 0), Ui("End1", 5, 0.5f) };
-            m.HandArrow = Ui("Hand");
-            m.StarParticle = Particle();
-            m.countTxt = Txt();
-            Wire(m.onCompleteDrag, () => completed++);
-        });
+        Play("Laundry", () => m = Laundry());
         Host.Run(1);
         Assert.False(m.DragTool.activeSelf);
 
@@ -294,34 +341,50 @@ public class DragDropTests : GameTest
     }
 
     [Fact]
+    public void DragAndDropWithTool_NoTutorialAndNoHand_StillCarriesAndCounts()
+    {
+        DragAndDropWithToolManager m = null;
+        Play("Laundry", () => { m = Laundry(); m.TutorialMode = false; m.HandArrow = null; });
+        Host.Run(1);
+        m.InitDragFunction();
+        Drag(() => m.beginDragTool(m.DragTool), m.onDragTool, m.EndDragTool, P(-6, -3), P(-2, 2), P(5, 0));
+        Assert.Equal("Sock", SprOf(m.DragEndObjects[0]));
+        Assert.Equal("1/2", m.countTxt.text);
+    }
+
+    GameObject trash, lid;
+
+    DustbinCleanup Park()
+    {
+        MainCamera();
+        Sounds();
+        var d = new GameObject("Cleanup", typeof(RectTransform)).AddComponent<DustbinCleanup>();
+        Transform t = d.transform;
+        GameObject bin = Ui("Dustbin", 5, -3, t);
+        lid = Ui("Lid", 5, -2.5f, bin.transform);
+        Ui("DustBinOutPos", 5, -8, t);
+        Ui("DustBinInPos", 5, -3, t);
+        trash = Ui("Trash", 0, 0, t);
+        Item("Peel", -3, 2, trash.transform);
+        Item("Can", 0, 2, trash.transform);
+        d.DragObjectParent = trash;
+        d.DragEndObjectParent = Ui("InBin", 5, -3, t);
+        Ui("PeelIn", 5, -3, d.DragEndObjectParent.transform);
+        Ui("CanIn", 5, -3, d.DragEndObjectParent.transform);
+        d.OuterParent = Ui("Outer");
+        d.HandArrow = Ui("Hand");
+        d.StarParticle = Particle();
+        d.dragCountText = Txt();
+        d.CanLidAnimMode = d.isStartMove = d.isEndMove = d.isSelfOff = true;
+        Wire(d.onCompleteDrag, () => completed++);
+        return d;
+    }
+
+    [Fact]
     public void J32_DustbinCleanup_TrashGoesInTheBinWhoseLidOpensNearby()
     {
         DustbinCleanup d = null;
-        GameObject trash = null, lid = null;
-        Play("Park", () =>
-        {
-            MainCamera();
-            Sounds();
-            d = new GameObject("Cleanup", typeof(RectTransform)).AddComponent<DustbinCleanup>();
-            Transform t = d.transform;
-            GameObject bin = Ui("Dustbin", 5, -3, t);
-            lid = Ui("Lid", 5, -2.5f, bin.transform);
-            Ui("DustBinOutPos", 5, -8, t);
-            Ui("DustBinInPos", 5, -3, t);
-            trash = Ui("Trash", 0, 0, t);
-            Item("Peel", -3, 2, trash.transform);
-            Item("Can", 0, 2, trash.transform);
-            d.DragObjectParent = trash;
-            d.DragEndObjectParent = Ui("InBin", 5, -3, t);
-            Ui("PeelIn", 5, -3, d.DragEndObjectParent.transform);
-            Ui("CanIn", 5, -3, d.DragEndObjectParent.transform);
-            d.OuterParent = Ui("Outer");
-            d.HandArrow = Ui("Hand");
-            d.StarParticle = Particle();
-            d.dragCountText = Txt();
-            d.CanLidAnimMode = d.isStartMove = d.isEndMove = d.isSelfOff = true;
-            Wire(d.onCompleteDrag, () => completed++);
-        });
+        Play("Park", () => d = Park());
         Host.Run(1.05f);
         Assert.Equal("0 / 2", d.dragCountText.text);
         Assert.Equal(P(5, -3), d.DragHit[0].transform.position);
@@ -350,6 +413,17 @@ public class DragDropTests : GameTest
         Host.Run(1.05f);
         Assert.Equal(P(5, -8), d.DragHit[0].transform.position);
         Assert.False(d.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DustbinCleanup_WithoutOuterParent_TrashStillDrops()
+    {
+        DustbinCleanup d = null;
+        Play("Park", () => { d = Park(); d.OuterParent = null; });
+        Host.Run(1.05f);
+        Drag(() => d.beginDragItems(d.DragObjects[0]), d.onDragItems, d.EndDragItems, P(-3, 2), P(5, -3));
+        Assert.Equal("1 / 2", d.dragCountText.text);
+        Assert.Same(trash.transform, d.DragObjects[0].transform.parent);
     }
 
     static SettingsManager CookSounds()

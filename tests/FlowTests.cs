@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using admob;
@@ -194,6 +195,33 @@ public class FlowTests : GameTest
         Assert.True(second == null);
         Assert.Same(first, AdMobManager.Instance);
         Assert.True(first != null);
+    }
+
+    /// <summary> The ad plug-in raising an interstitial event to the ad manager of this scene. </summary>
+    static void AdEvent(string name)
+    {
+        var handler = (AdmobEventHandler)typeof(Admob).GetField("interstitialEventHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Admob.Instance());
+        handler.GetInvocationList().Single(h => h.Target == AdMobManager.Instance).DynamicInvoke(name, "");
+    }
+
+    [Fact]
+    public void Interstitial_ShownOnlyWhenItLoadsBeforeTheFallback()
+    {
+        Play("Menu", AdScene);
+        Host.Step();
+        loadCtrl.LoadScene("Next");
+        Host.Run(5.1f);
+        Assert.True(adPanel.activeSelf);
+        AdEvent(AdmobEvent.onAdLoaded);
+        Assert.DoesNotContain(Logs, l => l.StartsWith("Admob showInterstitial"));
+
+        adPanel.SetActive(false);
+        loadCtrl.LoadScene("Next");
+        Host.Run(1);
+        AdEvent(AdmobEvent.onAdLoaded);
+        Assert.Contains(Logs, l => l.StartsWith("Admob showInterstitial"));
+        Host.Run(4.1f);
+        Assert.False(adPanel.activeSelf);
     }
 
     const string AdList = "http://cdn.gamesite.example/mobileGameAd.xml";

@@ -98,7 +98,8 @@ public class AdMobManager : MonoBehaviour
     void onInterstitialEvent(string eventName, string msg)
     {
         Debug.Log("handler onAdmobEvent---" + eventName + "   " + msg);
-        if (eventName == AdmobEvent.onAdLoaded)
+        // An ad that loads after the 5 s fallback has run is not shown.
+        if (eventName == AdmobEvent.onAdLoaded && IsInvoking("AdFailCheck"))
         {
             isAdShowed = true;
             CancelInvoke();

@@ -75,8 +75,9 @@ public class AdsXMLLoader : MonoBehaviour
             if (www.isDone)
             {
                 Sprite spr = null;
-                //get texture
-                spr = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                //get texture (each read of www.texture makes a new one)
+                Texture2D tex = www.texture;
+                spr = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 adPanelCtrl.LoadGameSpr(spr);
             }//if is done
         }

@@ -271,8 +271,8 @@ public class CleanToolControl : MonoBehaviour
     }
     void StartVibrate()
     {
-        // Started with a long duration. EndDrag cancels it when the drag stops and isVibrate is
-        // set.
+        // Started with a long duration. EndDrag and EndDragFinger cancel it when the drag stops
+        // and isVibrate is set.
         Vibration.Vibrate(10000);
     }
     void CancenVibrate()
@@ -326,6 +326,8 @@ public class CleanToolControl : MonoBehaviour
     }
     public void EndDragFinger()
     {
+        if (isVibrate)
+            CancenVibrate();
         SettingsManager.Instance.StopSounds();
     }
     public void EndDragZoom()

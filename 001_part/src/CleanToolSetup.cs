@@ -368,6 +368,8 @@ public class CleanToolSetup : MonoBehaviour {
 	}
 
 	public void EndDragFinger(){
+		if (isVibrate == true)
+			CancenVibrate();
 		SettingsManager.Instance.StopSounds ();
 	}
 

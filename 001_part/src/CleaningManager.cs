@@ -169,9 +169,8 @@ public class CleaningManager : MonoBehaviour
             }
             else
             {
-                // The group advances by only one per item, so a group count of 0 in the middle
-                // would put the next items in the wrong group.
-                curStep++;
+                // A group with a count of 0 is skipped.
+                do curStep++; while (tempArr[curStep] == 0);
                 DragObjects[j].name = "DragObjects-" + curStep + "-" + (j);
             }
         }
@@ -342,7 +341,7 @@ public class CleaningManager : MonoBehaviour
                         }
 
                         curObj.SetActive(false);
-                        if (DragEndObjs.Length > i)
+                        if (DragEndObjs.Length > curEndID)
                         {
                             DragEndObjs[curEndID].SetActive(true);
                         }
@@ -352,9 +351,7 @@ public class CleaningManager : MonoBehaviour
                         }
 
                         dragCount++;
-                        // The total shown is fixed text, while completion is checked against
-                        // DragObjects.Length.
-                        dragCountText.text = dragCount + "/15";
+                        dragCountText.text = dragCount + "/" + DragObjects.Length;
                         settingMngr.RevealSnd();
                         break;
 

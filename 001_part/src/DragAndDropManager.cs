@@ -69,7 +69,7 @@ public class DragAndDropManager : MonoBehaviour {
     /// </summary>
     void Start() {
         // Indexed by CurEndID, the drag object's index parsed from its name, not by hit index.
-        isPlaced = new bool[DragEndObjects.Length];
+        isPlaced = new bool[DragObjects.Length];
         settingMngr = GameObject.Find("SettingPanel").GetComponent<SettingsManager>();
         Invoke("startSetup", 1);
     }
@@ -110,7 +110,7 @@ public class DragAndDropManager : MonoBehaviour {
             if (i < (tempArr[curStep] + prevStep)) {
                 DragObjects[i].name = "DragObjects-" + curStep + "-" + i;
             } else {
-                curStep += 1;
+                do curStep += 1; while (tempArr[curStep] == 0);
                 DragObjects[i].name = "DragObjects-" + curStep + "-" + i;
             }
         }
@@ -211,6 +211,7 @@ public class DragAndDropManager : MonoBehaviour {
                         }
 
                         curObj.SetActive(false);
+                        isPlaced[CurEndID] = true;
 
                         // freezeCount is 1, so the first successful drop freezes dragging.
                         // isFreeze is never cleared in this class.
@@ -227,10 +228,9 @@ public class DragAndDropManager : MonoBehaviour {
                         }
 
                         if (EndObjectVisible) {
-                            if (DragEndObjects.Length > i) {
+                            if (DragEndObjects.Length > CurEndID) {
                                 DragEndObjects[CurEndID].SetActive(true);
                                 curEndObj = DragEndObjects[CurEndID];
-                                isPlaced[CurEndID] = true;
                                 if (StarParticle != null) {
                                     StarParticle.gameObject.SetPosition(curObj);
                                     StarParticle.Play();

@@ -177,11 +177,11 @@ public class DragAndDropWithToolManager : MonoBehaviour
                     if (dist < 0.5f)
                     {
                         isCatched = true;
-                        if (!isFirst)
+                        if (!isFirst && HandArrow != null)
                         {
                             isFirst = true;
-                            // Assumes HandArrow is set, even when TutorialMode is off; this runs
-                            // once per session.
+                            // Runs once per session when HandArrow is set, even when TutorialMode
+                            // is off.
                             HandArrow.arrowhandAnim(DragObjects[i], DragHit[0], 1f);
                         }
                         curSpr = DragObjects[i].GetSprite();
@@ -207,7 +207,8 @@ public class DragAndDropWithToolManager : MonoBehaviour
             dist = hitObjOnTool.getDistance(DragHit[0]);
             if (dist < 2)
             {
-                HandArrow.SetActive(false);
+                if (HandArrow != null)
+                    HandArrow.SetActive(false);
                 isCatched = false;
                 curObj.SetPosition(Pos);
                 hitObjOnTool.SetActive(false);

@@ -104,12 +104,14 @@ public class DragGroupTool : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the tool and pieces, whitens every slot and clears the per-slot flags. count and
-    /// groupObjCount are left as they are.
+    /// Shows the tool and pieces, whitens every slot and clears the per-slot flags and the
+    /// per-group counts. count is left as it is.
     /// </summary>
     public void StartDrag()
     {
         isDragStart = true;
+        groupObjCount = new int[10];
+        isGroupPlaced = new bool[10];
         gameObject.SetActive(true);
         ExtensionMethods.VisibleObj(gameObject, true);
         DoHandAnim();
@@ -596,14 +598,15 @@ public class DragGroupTool : MonoBehaviour
     }
 
     /// <summary>
-    /// Once count reaches group 0's slot count, OnComplete[1] fires. Otherwise the driver is shown
-    /// again for the next screw.
+    /// Once count reaches group 0's slot count, count starts again from zero for the next screw
+    /// stage and OnComplete[1] fires. Otherwise the driver is shown again for the next screw.
     /// </summary>
     void HideScrewAnim()
     {
         screwAnimObjs[curI].SetActive(false);
         if (count >= group0EndObjs.Length)
         {
+            count = 0;
             OnComplete[1].Invoke();
         }
         else
@@ -617,6 +620,7 @@ public class DragGroupTool : MonoBehaviour
         screwAnimObjs[curI].SetActive(false);
         if (count >= group1EndObjs.Length)
         {
+            count = 0;
             OnComplete[1].Invoke();
         }
         else

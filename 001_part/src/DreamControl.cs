@@ -47,7 +47,8 @@ public class DreamControl : MonoBehaviour {
 		if (count >= words.Length) {
 			count = 0;
 		}
-		// HideDream is called by name 1.4 seconds later.
+		// HideDream is called by name 1.4 seconds after the latest show.
+		CancelInvoke ("HideDream");
 		Invoke ("HideDream", 1.4f);
 	}
 

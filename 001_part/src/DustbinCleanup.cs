@@ -175,8 +175,7 @@ public class DustbinCleanup : MonoBehaviour {
         }
         
         // Items are named "DragObjects-step-index". With separators {3,2}, items 0-2 get step 0
-        // and items 3-4 get step 1. The step goes up by at most one per item, so a step with zero
-        // items is not skipped.
+        // and items 3-4 get step 1. A step with zero items is skipped.
         for (int i = 0; i < DragObjects.Length; i++)
         {
             if (curStep - 1 >= 0)
@@ -196,7 +195,7 @@ public class DustbinCleanup : MonoBehaviour {
             }
             else
             {
-                curStep++;
+                do curStep++; while (tempArr[curStep] == 0);
                 DragObjects[i].name = "DragObjects-" + curStep + "-" + i;
             }
         }
@@ -271,7 +270,8 @@ public class DustbinCleanup : MonoBehaviour {
             // item is later restored to its scene parent.
             tempParent = curObj.transform.parent;
             tempIndx = curObj.transform.GetSiblingIndex();
-            curObj.transform.SetParent(OuterParent.transform);
+            if (OuterParent != null)
+                curObj.transform.SetParent(OuterParent.transform);
         }
     }
 

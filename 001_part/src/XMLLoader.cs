@@ -56,7 +56,8 @@ public class XMLLoader : MonoBehaviour
         }//if
         else
         {
-            Sprite spr = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            Texture2D tex = www.texture;
+            Sprite spr = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             moreGameCtrl.LoadSmallSpr(id, spr);
             if (id < moreGameCtrl.bigImgs.Length)
             {

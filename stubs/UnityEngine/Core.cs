@@ -258,6 +258,8 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) => invokes.RemoveAll(e => e.method == methodName);
 
+        public bool IsInvoking(string methodName) => invokes.Exists(e => e.method == methodName);
+
         /// <summary> Runs the routine up to its first yield now, then on later frames as its yields allow. </summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
