@@ -201,7 +201,7 @@ public class FlowTests : GameTest
     static void AdEvent(string name)
     {
         var handler = (AdmobEventHandler)typeof(Admob).GetField("interstitialEventHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Admob.Instance());
-        handler.GetInvocationList().Single(h => h.Target == AdMobManager.Instance).DynamicInvoke(name, "");
+        handler.GetInvocationList().Single(h => ReferenceEquals(h.Target, AdMobManager.Instance)).DynamicInvoke(name, "");
     }
 
     [Fact]
