@@ -110,8 +110,8 @@ public class DragGroupTool : MonoBehaviour
     public void StartDrag()
     {
         isDragStart = true;
-        groupObjCount = new int[10];
-        isGroupPlaced = new bool[10];
+        System.Array.Clear(groupObjCount, 0, groupObjCount.Length);
+        isGroupPlaced.BoolControl(false);
         gameObject.SetActive(true);
         ExtensionMethods.VisibleObj(gameObject, true);
         DoHandAnim();
