@@ -290,9 +290,9 @@ public class CleaningManager : MonoBehaviour
             curObj = obj;
             // This expects the "DragObjects-<group>-<index>" name set in Start. Renaming the
             // object breaks int.Parse.
-            string[] str = (obj.name).Split(char.Parse("-"));
-            curDragID = int.Parse(str[1]);
-            curEndID = int.Parse(str[2]);
+            string[] splitArr = obj.name.Split('-');
+            curDragID = int.Parse(splitArr[1]);
+            curEndID = int.Parse(splitArr[2]);
             Pos = curObj.GetPosition();
         }
         else

@@ -61,7 +61,7 @@ public class CommonManager : MonoBehaviour {
 		float ratio = 100f, int groupID = 0)
 	{
 		GameObject runTObj;
-		runTObj =(GameObject) Instantiate (obj, pos, Quaternion.identity);
+		runTObj = Instantiate (obj, pos, Quaternion.identity);
 		runTObj.transform.SetParent (parentObj);
 		runTObj.transform.localScale = obj.GetScale ();
 		ObjManager om = runTObj.GetComponent<ObjManager> ();
@@ -76,7 +76,7 @@ public class CommonManager : MonoBehaviour {
 		float ratio = 100f)
 	{
 		GameObject runTObj;
-		runTObj =(GameObject) Instantiate (obj, pos, Quaternion.identity);
+		runTObj = Instantiate (obj, pos, Quaternion.identity);
 		runTObj.transform.SetParent (parentObj);
 		runTObj.transform.localScale = obj.GetScale ();
 		runTObj.SetActive (true);
@@ -86,7 +86,7 @@ public class CommonManager : MonoBehaviour {
 		float ratio = 100f)
 	{
 		GameObject runTObj;
-		runTObj =(GameObject) Instantiate (obj, posObj.transform.position, Quaternion.identity);
+		runTObj = Instantiate (obj, posObj.transform.position, Quaternion.identity);
 		runTObj.transform.SetParent (parentObj);
 		runTObj.transform.localScale = obj.GetScale ();
 		runTObj.SetActive (true);
@@ -97,7 +97,7 @@ public class CommonManager : MonoBehaviour {
 		float ratio = 100f)
 	{
 		GameObject runTObj;
-		runTObj =(GameObject) Instantiate (obj, pos, Quaternion.identity);
+		runTObj = Instantiate (obj, pos, Quaternion.identity);
 		runTObj.transform.SetParent (parentObj);
 		runTObj.transform.localScale = obj.GetScale ();
 		runTObj.SetActive (true);

@@ -96,9 +96,9 @@ public class DustbinCleanup : MonoBehaviour {
         int count = 0;
         // Children named "Dustbin" are counted first so DragHit can be sized exactly before a
         // second pass fills it.
-        for (int m = 0; m < base.transform.childCount; m++)
+        for (int m = 0; m < transform.childCount; m++)
         {
-            string str = base.transform.GetChild(m).gameObject.name;
+            string str = transform.GetChild(m).gameObject.name;
             if (str == "Dustbin")
             {
                 count++;
@@ -112,21 +112,21 @@ public class DustbinCleanup : MonoBehaviour {
         dustbinMovePoses = new GameObject[2];
 
         int indx = 0;
-        for (int m = 0; m < base.transform.childCount; m++)
+        for (int m = 0; m < transform.childCount; m++)
         {
-            string str = base.transform.GetChild(m).gameObject.name;
+            string str = transform.GetChild(m).gameObject.name;
             if (str == "Dustbin")
             {
-                DragHit[indx] = base.transform.GetChild(m).gameObject;
+                DragHit[indx] = transform.GetChild(m).gameObject;
                 indx++;
             }
             if (str == "DustBinOutPos")
             {
-                dustbinMovePoses[0] = base.transform.GetChild(m).gameObject;
+                dustbinMovePoses[0] = transform.GetChild(m).gameObject;
             }
             if (str == "DustBinInPos")
             {
-                dustbinMovePoses[1] = base.transform.GetChild(m).gameObject;
+                dustbinMovePoses[1] = transform.GetChild(m).gameObject;
             }
         }
 

@@ -505,7 +505,7 @@ public static class ExtensionMethods
     {
         // Example: Value 15 on 10..20 gives 0.5. Values outside the range give results below 0 or
         // above 1, and equal limits divide by zero.
-        return (Value - orgStartLimit) * (float)1 / (orgEndLimit - orgStartLimit);
+        return (Value - orgStartLimit) / (orgEndLimit - orgStartLimit);
     }
 
     /// <summary> 將數值依比例取得想必範圍 </summary>
