@@ -43,17 +43,15 @@ public class AdsXMLLoader : MonoBehaviour
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load(new StringReader(www.text));
 
-                var fileNames = "//data" + "/" + "game";
-                var list = xmlDoc.SelectNodes(fileNames);
-                foreach (XmlNode xx in list)
+                foreach (XmlNode game in xmlDoc.SelectNodes("//data/game"))
                 {
-                    var t1 = xx.FirstChild;
-                    var t2 = t1.NextSibling;
-                    var t3 = t2.NextSibling;
-                    var t4 = t3.NextSibling;
-                    var t5 = t4.NextSibling;
+                    var nameNode = game.FirstChild;
+                    var potImgNode = nameNode.NextSibling;
+                    var landImgNode = potImgNode.NextSibling;
+                    var linkNode = landImgNode.NextSibling;
+                    var isAdShowNode = linkNode.NextSibling;
 
-                    MoreGameInfo moreGamesUI = new MoreGameInfo(t1.InnerXml, t2.InnerXml, t3.InnerXml, t4.InnerXml, t5.InnerXml);
+                    MoreGameInfo moreGamesUI = new MoreGameInfo(nameNode.InnerXml, potImgNode.InnerXml, landImgNode.InnerXml, linkNode.InnerXml, isAdShowNode.InnerXml);
                     moreGames.Add(moreGamesUI);
                 }//Nodes
 
@@ -74,10 +72,9 @@ public class AdsXMLLoader : MonoBehaviour
         {
             if (www.isDone)
             {
-                Sprite spr = null;
                 //get texture (each read of www.texture makes a new one)
                 Texture2D tex = www.texture;
-                spr = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                Sprite spr = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 adPanelCtrl.LoadGameSpr(spr);
             }//if is done
         }

@@ -34,9 +34,9 @@ public class XMLLoader : MonoBehaviour
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(new StringReader(www.text));
 
-            foreach (XmlNode xx in xmlDoc.SelectNodes("//data/game"))
+            foreach (XmlNode game in xmlDoc.SelectNodes("//data/game"))
             {
-                moreGames1.Add(new MoreGameInfo1(xx["name"].InnerXml, xx["img"].InnerXml, xx["link"].InnerXml));
+                moreGames1.Add(new MoreGameInfo1(game["name"].InnerXml, game["img"].InnerXml, game["link"].InnerXml));
             }//Nodes
 
             for (int i = 0; i < moreGames1.Count; i++)
