@@ -143,7 +143,7 @@ public class CleaningManager : MonoBehaviour
             // Each character of dragItemsSeperator is one digit giving how many drag items belong
             // to the matching target, so each group holds at most 9. This needs at least
             // DragHit.Length characters, and a non-digit character throws.
-            tempArr[j] = int.Parse((dragItemsSeperator[j]).ToString());
+            tempArr[j] = int.Parse(dragItemsSeperator[j]);
         }
 
         // DragObjects are renamed "DragObjects-<group>-<index>". beginDragItems reads the group
@@ -422,7 +422,7 @@ public class CleaningManager : MonoBehaviour
         {
             // A tool's name is its index, and BeginClean parses it back as curID, which selects
             // the particle, sound, hit point and rub flag.
-            CleanObjects[i].name = (i).ToString();
+            CleanObjects[i].name = i.ToString();
         }
 
         // Each character of cleaningOrder is one digit and picks a CleanObjects index, so there
@@ -433,7 +433,7 @@ public class CleaningManager : MonoBehaviour
             tempArr2 = new int[cleaningOrder.Length];
             for (int i = 0; i < cleaningOrder.Length; i++)
             {
-                tempArr2[i] = int.Parse((cleaningOrder[i]).ToString());
+                tempArr2[i] = int.Parse(cleaningOrder[i].ToString());
 
             }
             rub = new bool[CleanObjects.Length];

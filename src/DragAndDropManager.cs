@@ -90,7 +90,7 @@ public class DragAndDropManager : MonoBehaviour {
         // makes int.Parse throw.
         tempArr = new int[ItemSeparator.Length];
         for (int i = 0; i < tempArr.Length; i++) {
-            tempArr[i] = int.Parse(ItemSeparator[i] + "");
+            tempArr[i] = int.Parse(ItemSeparator[i]);
         }
 
         // Names each object "DragObjects-step-index". With ItemSeparator {"2","3"}, objects 0-1

@@ -69,7 +69,7 @@ public class DragAndDropWithToolManager : MonoBehaviour
         {
             // Needs ItemSeparator to have at least as many entries as DragHit, each a whole-number
             // string, or int.Parse or the index throws.
-            tempArr[x] = int.Parse(ItemSeparator[x].ToString());
+            tempArr[x] = int.Parse(ItemSeparator[x]);
 
         }
         // Names drag objects by group: tempArr holds group sizes, so sizes {2,3} name items 0-1
@@ -88,14 +88,14 @@ public class DragAndDropWithToolManager : MonoBehaviour
             if (i < tempArr[curStep] + prevStep)
             {
 
-                DragObjects[i].name = ("DragObjects-" + curStep + "-" + i).ToString();
+                DragObjects[i].name = "DragObjects-" + curStep + "-" + i;
             }
             else
             {
                 // Advances only one group per item, so a group size of zero skips no further and
                 // later names can drift off by a group.
                 curStep++;
-                DragObjects[i].name = ("DragObjects-" + curStep + "-" + i).ToString();
+                DragObjects[i].name = "DragObjects-" + curStep + "-" + i;
             }
         }
         //Drag Hit object naming

@@ -171,7 +171,7 @@ public class DustbinCleanup : MonoBehaviour {
 
         for (int n = 0; n < tempArr.Length; n++)
         {
-            tempArr[n] = int.Parse(ItemSeparator[n].ToString());            
+            tempArr[n] = int.Parse(ItemSeparator[n]);            
         }
         
         // Items are named "DragObjects-step-index". With separators {3,2}, items 0-2 get step 0
